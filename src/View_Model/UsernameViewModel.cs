@@ -13,8 +13,8 @@ namespace miniDownloader.View_Model
         {
             // These commands only flip IsLoginPanelVisible and never clear or check the input
             // fields.
-            SwitchToRegisterCommand = new RelayCommand(_ => IsLoginPanelVisible = false, null);
-            SwitchToLoginCommand = new RelayCommand(_ => IsLoginPanelVisible = true, null);
+            SwitchToRegisterCommand = new ViewModel.ViewModelCommand(_ => IsLoginPanelVisible = false, null);
+            SwitchToLoginCommand = new ViewModel.ViewModelCommand(_ => IsLoginPanelVisible = true, null);
         }
 
         private string _UsernameInput;

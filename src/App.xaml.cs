@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace miniDownloader
+{
+    public partial class App : Application
+    {
+    }
+}
