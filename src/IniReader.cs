@@ -65,21 +65,24 @@ namespace miniDownloader
                 // the call returns null.
                 if (!string.IsNullOrEmpty(data))
                 {
-                    var stream = request.GetRequestStream();
                     var dataarr = Encoding.UTF8.GetBytes(data);
-                    stream.Write(dataarr, 0, dataarr.Length);
-                    stream.Close();
+                    using (var stream = request.GetRequestStream())
+                    {
+                        stream.Write(dataarr, 0, dataarr.Length);
+                    }
                 }
                 #endregion  
 
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-
-                Stream streamResponse = response.GetResponseStream();
-                var streamReader = new StreamReader(streamResponse, Encoding.GetEncoding("utf-8"));
-                var result = streamReader.ReadToEnd();
-                streamReader.Close();
-                streamResponse.Close();
-                return result;
+                // Disposed even when reading fails, so the connection goes back to the pool.
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+                {
+                    Stream streamResponse = response.GetResponseStream();
+                    var streamReader = new StreamReader(streamResponse, Encoding.GetEncoding("utf-8"));
+                    var result = streamReader.ReadToEnd();
+                    streamReader.Close();
+                    streamResponse.Close();
+                    return result;
+                }
             }
             catch(Exception)
             {

@@ -132,8 +132,8 @@ namespace miniDownloader
                 m_wind.ShowMessageTips("登录消息错误 重新登录");
                 return;
             }
-            // Only JsonSerializationException is caught here. Other exceptions from parsing or
-            // from the window reach whoever invoked this callback.
+            // JsonException covers a body that is not JSON as well as one of the wrong shape.
+            // Exceptions from the window reach whoever invoked this callback.
             try
             {
                 LoginData tradaInfo = JsonConvert.DeserializeObject<LoginData>(message);
@@ -149,7 +149,7 @@ namespace miniDownloader
                 }
                 this.m_wind.LoginSuccess(tradaInfo, true);
             }
-            catch (JsonSerializationException e)
+            catch (JsonException e)
             {
                 this.m_wind.CloseMask(false);
                 string messagelog = $"RegisterSuccess Exception = {e.ToString()}";
@@ -215,7 +215,7 @@ namespace miniDownloader
                 }
                 this.m_wind.LoginSuccess(tradaInfo, false);
             }
-            catch (JsonSerializationException e)
+            catch (JsonException e)
             {
                 this.m_wind.CloseMask(false);
                 string messagelog = $"LoginSuccess Exception = {e.ToString()}";
@@ -250,11 +250,16 @@ namespace miniDownloader
         }
         public void CodeSuccess(string message)
         {
-            // Any response body counts as success, since the window is told before the message is
-            // looked at.
-            this.m_wind.PhoneNumberCodeSuccess();
             string messagelog = $"CodeSuccess message = {message}";
             LogTool.GetInstance().Info(messagelog);
+            // The window is told only of errno 0. A body that does not parse goes to CodeField.
+            BindData data = string.IsNullOrEmpty(message) ? null : JsonConvert.DeserializeObject<BindData>(message);
+            if (data == null || data.errno != 0)
+            {
+                this.m_wind.ShowMessageTips(data?.msg ?? "验证码发送失败");
+                return;
+            }
+            this.m_wind.PhoneNumberCodeSuccess();
             Console.WriteLine("Code 成功: " + message);
         }
 
@@ -312,7 +317,7 @@ namespace miniDownloader
                 }
                 this.m_wind.LoginSuccess(tradaInfo, false);
             }
-            catch (JsonSerializationException e)
+            catch (JsonException e)
             {
                 this.m_wind.CloseMask(false);
                 string messagelog = $"LoginCodeSuccess Exception = {e.ToString()}";
@@ -371,8 +376,16 @@ namespace miniDownloader
             string messagelog = $"RealNameSuccess message = {message}";
             LogTool.GetInstance().Info(messagelog);
 
-            BindData data = JsonConvert.DeserializeObject<BindData>(message);
-            // A body of literal null parses to null and is treated like bad data.
+            BindData data = null;
+            try
+            {
+                data = JsonConvert.DeserializeObject<BindData>(message);
+            }
+            catch (JsonException)
+            {
+            }
+            // A body of literal null, or one that does not parse, leaves data null and is treated
+            // like bad data.
             if (data == null)
             {
                 this.m_wind.CloseMask(false);

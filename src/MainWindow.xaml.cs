@@ -36,7 +36,6 @@ namespace miniDownloader
             LoginTools.Instance.NoticeInfo();
             LoginTools.Instance.FocusInfo();
 
-            // GetLastUser first: it creates the folder that GetAllUser needs.
             string last = RememberUser.Instance.GetLastUser();
             if (!string.IsNullOrEmpty(last))
             {

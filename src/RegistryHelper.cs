@@ -11,8 +11,10 @@ namespace miniDownloader
         /// </summary>
         public static void SaveSetting(string key, object value)
         {
-            RegistryKey registryKey = Registry.CurrentUser.CreateSubKey(BasePath);
-            registryKey.SetValue(key, value);
+            using (RegistryKey registryKey = Registry.CurrentUser.CreateSubKey(BasePath))
+            {
+                registryKey.SetValue(key, value);
+            }
         }
 
         /// <summary>
@@ -21,14 +23,19 @@ namespace miniDownloader
         /// </summary>
         public static object GetSetting(string key, object defaultValue = null)
         {
-            RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(BasePath);
-            return registryKey?.GetValue(key, defaultValue);
+            using (RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(BasePath))
+            {
+                return registryKey?.GetValue(key, defaultValue);
+            }
         }
 
         public static void DeleteSetting(string key)
         {
-            RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(BasePath, true);
-            registryKey?.DeleteValue(key);
+            // A value that was never saved is no error.
+            using (RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(BasePath, true))
+            {
+                registryKey?.DeleteValue(key, false);
+            }
         }
     }
 }

@@ -61,9 +61,7 @@ namespace miniDownloader
 
 
         /// <summary>
-        /// Returns an empty string when the file is absent or cannot be read or decrypted. Because
-        /// GetFilePath creates an empty file, an unknown key leaves that file behind and reads back
-        /// as "".
+        /// Returns an empty string when the file is absent or cannot be read or decrypted.
         /// </summary>
         public string Load(string key)
         {
@@ -108,9 +106,8 @@ namespace miniDownloader
         // 返回给定key的文件路径，假设所有文件都保存在一个特定的目录下
         private string GetFilePath(string key)
         {
-            // Side effect: creates the folder and an empty key.dat when either is missing. A mere
-            // lookup therefore adds the key to GetAllUser and can make it the newest file for
-            // GetLastUser. Returns an empty string if creating either fails.
+            // Side effect: creates the folder when it is missing, but never the file, so a mere
+            // lookup adds no account. Returns an empty string if creating the folder fails.
             string appDataPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
             string dirPath = Path.Combine(appDataPath, "rxjhpc");
             string combinedPath = Path.Combine(dirPath, $"{key}.dat");
@@ -121,17 +118,6 @@ namespace miniDownloader
                 {
                     Directory.CreateDirectory(dirPath);
                     Console.WriteLine("文件夹已创建: " + dirPath);
-                }
-
-                // 如果文件不存在，则创建它
-                if (!File.Exists(combinedPath))
-                {
-                    File.WriteAllText(combinedPath, "");
-                    Console.WriteLine("文件已创建: " + combinedPath);
-                }
-                else
-                {
-                    Console.WriteLine("文件已存在: " + combinedPath);
                 }
             }
             catch (Exception e)
@@ -146,7 +132,7 @@ namespace miniDownloader
 
         /// <summary>
         /// Returns "key|value" for the first file with a non-empty name; key player1 with value pw
-        /// gives "player1|pw". Directory.GetFiles promises no order, and it throws if the folder
+        /// gives "player1|pw". Directory.GetFiles promises no order. Returns "" while the folder
         /// does not exist yet.
         /// </summary>
         public string GetFirstUser()
@@ -154,7 +140,7 @@ namespace miniDownloader
             string appDataPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
             string combinedPath = Path.Combine(appDataPath, $"rxjhpc");
             string key  = "";
-            string[] files = Directory.GetFiles(combinedPath);
+            string[] files = Directory.Exists(combinedPath) ? Directory.GetFiles(combinedPath) : new string[0];
             foreach (var file in files)
             {
                 // 获取文件名（不包括扩展名）
@@ -265,15 +251,15 @@ namespace miniDownloader
         }
 
         /// <summary>
-        /// Lists account keys from file names only; nothing is decrypted. Throws if the folder does
-        /// not exist.
+        /// Lists account keys from file names only; nothing is decrypted. Empty while the folder
+        /// does not exist.
         /// </summary>
         public List<string> GetAllUser()
         {
             string appDataPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
             string combinedPath = Path.Combine(appDataPath, $"rxjhpc");
             string key = "";
-            string[] files = Directory.GetFiles(combinedPath);
+            string[] files = Directory.Exists(combinedPath) ? Directory.GetFiles(combinedPath) : new string[0];
             List<string> users = new List<string>();
             foreach (var file in files)
             {

@@ -26,6 +26,9 @@ namespace miniDownloader.Tests
 
             RegistryHelper.DeleteSetting("test");
             Assert.Equal("none", RegistryHelper.GetSetting("test", "none"));
+
+            // A value that is no longer there is deleted quietly.
+            RegistryHelper.DeleteSetting("test");
         }
 
         [Fact]

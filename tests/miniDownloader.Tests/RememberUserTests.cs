@@ -38,5 +38,14 @@ namespace miniDownloader.Tests
             users.Delete("player1");
             Assert.Empty(users.GetAllUser());
         }
+
+        [Fact]
+        public void BeforeTheFolderExistsNoUserIsFound()
+        {
+            var users = RememberUser.Instance;
+
+            Assert.Empty(users.GetAllUser());
+            Assert.Equal("", users.GetFirstUser());
+        }
     }
 }
