@@ -22,7 +22,7 @@ namespace miniDownloader
     /// <summary>
     /// Singleton that builds signed requests to the platform and routes each response to the main
     /// window. Every request carries gid, time and sign. The *Success callbacks handle the response
-    /// body and the *Field callbacks handle the exception.
+    /// body and the *Failed callbacks handle the exception.
     /// </summary>
     public class LoginTools
     {
@@ -117,7 +117,7 @@ namespace miniDownloader
             parameters.Add("sign", sign);
             String messagelog = $"user + {user} + sign_str + {sign} + adver_str + {_ad}";
             LogTool.GetInstance().Info($"UserRegister params = {messagelog}");
-            HttpPostTools.Instance.PostRequestWithCallback("https://www.game-platform.example/api/microend/register", parameters, RegisterSuccess, RegisterField);
+            HttpPostTools.Instance.PostRequestWithCallback("https://www.game-platform.example/api/microend/register", parameters, RegisterSuccess, RegisterFailed);
         }
         /// <summary>
         /// Empty body or errno other than 0 closes the mask with false and shows a tip. errno 0
@@ -162,9 +162,9 @@ namespace miniDownloader
         /// <summary>
         /// Transport failure: only the exception message is shown, in a popup.
         /// </summary>
-        public void RegisterField(Exception message)
+        public void RegisterFailed(Exception exception)
         {
-            ShowPopupMessage("Register 错误: " + message.Message);
+            ShowPopupMessage("Register 错误: " + exception.Message);
         }
         #endregion
 
@@ -189,7 +189,7 @@ namespace miniDownloader
             parameters.Add("sign", sign );
             String messagelog = $"user + {user} + sign_str + {sign} + adver_str + {_ad}";
             LogTool.GetInstance().Info($"UserLogin params = {messagelog}");
-            HttpPostTools.Instance.PostRequestWithCallbackEx("https://www.game-platform.example/api/microend/login", parameters, LoginSuccess, LoginField);
+            HttpPostTools.Instance.PostRequestWithCallbackEx("https://www.game-platform.example/api/microend/login", parameters, LoginSuccess, LoginFailed);
         }
 
         public void LoginSuccess(string message)
@@ -224,9 +224,9 @@ namespace miniDownloader
                 return;
             }
         }
-        public void LoginField(Exception message)
+        public void LoginFailed(Exception exception)
         {
-            ShowPopupMessage("Login 错误: " + message.Message);
+            ShowPopupMessage("Login 错误: " + exception.Message);
         }
         #endregion
 
@@ -246,13 +246,13 @@ namespace miniDownloader
             parameters.Add("sign", sign);
             String messagelog = Newtonsoft.Json.JsonConvert.SerializeObject(parameters);
             LogTool.GetInstance().Info($"PhoneNumberCode params = {messagelog}");
-            HttpPostTools.Instance.PostRequestWithCallback("https://www.game-platform.example/api/microend/sendMobileCode", parameters, CodeSuccess, CodeField);
+            HttpPostTools.Instance.PostRequestWithCallback("https://www.game-platform.example/api/microend/sendMobileCode", parameters, CodeSuccess, CodeFailed);
         }
         public void CodeSuccess(string message)
         {
             string messagelog = $"CodeSuccess message = {message}";
             LogTool.GetInstance().Info(messagelog);
-            // The window is told only of errno 0. A body that does not parse goes to CodeField.
+            // The window is told only of errno 0. A body that does not parse goes to CodeFailed.
             BindData data = string.IsNullOrEmpty(message) ? null : JsonConvert.DeserializeObject<BindData>(message);
             if (data == null || data.errno != 0)
             {
@@ -263,10 +263,10 @@ namespace miniDownloader
             Console.WriteLine("Code 成功: " + message);
         }
 
-        public void CodeField(Exception message)
+        public void CodeFailed(Exception exception)
         {
             // This failure goes only to the console, and the window gets no notice.
-            Console.WriteLine("Code 错误: " + message.Message);
+            Console.WriteLine("Code 错误: " + exception.Message);
         }
         #endregion
 
@@ -292,7 +292,7 @@ namespace miniDownloader
             // code is left out of the logged copy only; the request still carries it.
             String messagelog = Newtonsoft.Json.JsonConvert.SerializeObject(parameters.Where(p => p.Key != "code").ToDictionary(p => p.Key, p => p.Value));
             LogTool.GetInstance().Info($"CodeLogin params = {messagelog}");
-            HttpPostTools.Instance.PostRequestWithCallbackEx("https://www.game-platform.example/api/microend/mobileLogin", parameters, LoginCodeSuccess, LoginCodeField);
+            HttpPostTools.Instance.PostRequestWithCallbackEx("https://www.game-platform.example/api/microend/mobileLogin", parameters, LoginCodeSuccess, LoginCodeFailed);
         }
         public void LoginCodeSuccess(string message)
         {
@@ -327,9 +327,9 @@ namespace miniDownloader
             }
         }
 
-        public void LoginCodeField(Exception message)
+        public void LoginCodeFailed(Exception exception)
         {
-            ShowPopupMessage("Login Code 错误: " + message.Message);
+            ShowPopupMessage("Login Code 错误: " + exception.Message);
         }
         #endregion
 
@@ -361,7 +361,7 @@ namespace miniDownloader
             // token and realcard are kept out of the log only; the request still sends them.
             String messagelog = Newtonsoft.Json.JsonConvert.SerializeObject(parameters.Where(p => p.Key != "token" && p.Key != "realcard").ToDictionary(p => p.Key, p => p.Value));
             LogTool.GetInstance().Info($"RealNameCheck params = {messagelog}");
-            HttpPostTools.Instance.PostRequestWithCallbackEx("https://www.game-platform.example/api/microend/bindIdCard", parameters, RealNameSuccess, RealNameField);
+            HttpPostTools.Instance.PostRequestWithCallbackEx("https://www.game-platform.example/api/microend/bindIdCard", parameters, RealNameSuccess, RealNameFailed);
         }
 
         public void RealNameSuccess(string message)
@@ -402,9 +402,9 @@ namespace miniDownloader
             this.m_wind.LoginSuccessRealName();
         }
 
-        public void RealNameField(Exception message)
+        public void RealNameFailed(Exception exception)
         {
-            Console.WriteLine("Login Code 错误: " + message.Message);
+            Console.WriteLine("Login Code 错误: " + exception.Message);
         }
         #endregion
 
@@ -430,15 +430,15 @@ namespace miniDownloader
             parameters.Add("sign", sign);
             String messagelog = Newtonsoft.Json.JsonConvert.SerializeObject(parameters);
             LogTool.GetInstance().Info($"OpenClient params = {messagelog}");
-            HttpPostTools.Instance.PostRequestWithCallbackEx("https://www.game-platform.example/api/microend/active", parameters, OpenClientSuccess, OpenClientField);
+            HttpPostTools.Instance.PostRequestWithCallbackEx("https://www.game-platform.example/api/microend/active", parameters, OpenClientSuccess, OpenClientFailed);
         }
         public void OpenClientSuccess(string message)
         {
             Console.WriteLine("Open client 成功: " + message);
         }
-        public void OpenClientField(Exception message)
+        public void OpenClientFailed(Exception exception)
         {
-            Console.WriteLine("Open client 错误: " + message.Message);
+            Console.WriteLine("Open client 错误: " + exception.Message);
         }
         #endregion
 
@@ -457,7 +457,7 @@ namespace miniDownloader
             var sign = SignatureHelper.GenerateSign(parameters, "YOUR_SIGN_SECRET");
             parameters.Add("sign", sign);
             // Sent as GET with the signed parameters in the query, while the other endpoints POST.
-            HttpPostTools.Instance.GetWithParameters("https://www.game-platform.example/api/microend/news", parameters, NoticeInfoSuccess, NoticeInfoField);
+            HttpPostTools.Instance.GetWithParameters("https://www.game-platform.example/api/microend/news", parameters, NoticeInfoSuccess, NoticeInfoFailed);
         }
         public void NoticeInfoSuccess(string message)
         {
@@ -483,10 +483,10 @@ namespace miniDownloader
         /// <summary>
         /// Closes the mask on failure, while the success path never touches it.
         /// </summary>
-        public void NoticeInfoField(Exception message)
+        public void NoticeInfoFailed(Exception exception)
         {
             m_wind.CloseMask(false);
-            Console.WriteLine("Notice client 错误: " + message.Message);
+            Console.WriteLine("Notice client 错误: " + exception.Message);
         }
         #endregion
 
@@ -504,7 +504,7 @@ namespace miniDownloader
             // 生成签名
             var sign = SignatureHelper.GenerateSignEx(parameters, "YOUR_SIGN_SECRET");
             parameters.Add("sign", sign);
-            HttpPostTools.Instance.PostRequestWithCallbackEx("https://www.game-platform.example/api/microend/focus", parameters, FocusInfoSuccess, FocusInfoField);
+            HttpPostTools.Instance.PostRequestWithCallbackEx("https://www.game-platform.example/api/microend/focus", parameters, FocusInfoSuccess, FocusInfoFailed);
         }
         public void FocusInfoSuccess(string message)
         {
@@ -527,10 +527,10 @@ namespace miniDownloader
 
         }
 
-        public void FocusInfoField(Exception message)
+        public void FocusInfoFailed(Exception exception)
         {
             m_wind.CloseMask(false);
-            Console.WriteLine("Focus client 错误: " + message.Message);
+            Console.WriteLine("Focus client 错误: " + exception.Message);
         }
         #endregion
     }
