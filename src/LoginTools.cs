@@ -136,18 +136,18 @@ namespace miniDownloader
             // Exceptions from the window reach whoever invoked this callback.
             try
             {
-                LoginData tradaInfo = JsonConvert.DeserializeObject<LoginData>(message);
-                string messagelog = $"RegisterSuccess errno = {tradaInfo?.errno} msg = {tradaInfo?.msg}";
+                LoginData loginData = JsonConvert.DeserializeObject<LoginData>(message);
+                string messagelog = $"RegisterSuccess errno = {loginData?.errno} msg = {loginData?.msg}";
                 LogTool.GetInstance().Info(messagelog);
 
                 // errno 0 is the only success value. msg is shown to the user as it comes.
-                if (tradaInfo.errno != 0)
+                if (loginData.errno != 0)
                 {
                     this.m_wind.CloseMask(false);
-                    this.m_wind.ShowMessageTips(tradaInfo.msg);
+                    this.m_wind.ShowMessageTips(loginData.msg);
                     return;
                 }
-                this.m_wind.LoginSuccess(tradaInfo, true);
+                this.m_wind.LoginSuccess(loginData, true);
             }
             catch (JsonException e)
             {
@@ -203,17 +203,17 @@ namespace miniDownloader
             }
             try
             {
-                LoginData tradaInfo = JsonConvert.DeserializeObject<LoginData>(message);
-                string messagelog = $"LoginSuccess errno = {tradaInfo?.errno} msg = {tradaInfo?.msg}";
+                LoginData loginData = JsonConvert.DeserializeObject<LoginData>(message);
+                string messagelog = $"LoginSuccess errno = {loginData?.errno} msg = {loginData?.msg}";
                 LogTool.GetInstance().Info(messagelog);
 
-                if (tradaInfo.errno != 0)
+                if (loginData.errno != 0)
                 {
                     this.m_wind.CloseMask(false);
-                    this.m_wind.ShowMessageTips(tradaInfo.msg);
+                    this.m_wind.ShowMessageTips(loginData.msg);
                     return;
                 }
-                this.m_wind.LoginSuccess(tradaInfo, false);
+                this.m_wind.LoginSuccess(loginData, false);
             }
             catch (JsonException e)
             {
@@ -305,17 +305,17 @@ namespace miniDownloader
             }
             try
             {
-                LoginData tradaInfo = JsonConvert.DeserializeObject<LoginData>(message);
-                string messagelog = $"LoginCodeSuccess errno = {tradaInfo?.errno} msg = {tradaInfo?.msg}";
+                LoginData loginData = JsonConvert.DeserializeObject<LoginData>(message);
+                string messagelog = $"LoginCodeSuccess errno = {loginData?.errno} msg = {loginData?.msg}";
                 LogTool.GetInstance().Info(messagelog);
 
-                if (tradaInfo.errno != 0)
+                if (loginData.errno != 0)
                 {
                     this.m_wind.CloseMask(false);
-                    this.m_wind.ShowMessageTips(tradaInfo.msg);
+                    this.m_wind.ShowMessageTips(loginData.msg);
                     return;
                 }
-                this.m_wind.LoginSuccess(tradaInfo, false);
+                this.m_wind.LoginSuccess(loginData, false);
             }
             catch (JsonException e)
             {
@@ -338,7 +338,7 @@ namespace miniDownloader
         /// When info or its result is missing, this does nothing: no request is sent and the UI
         /// does not change. uid and token come from the earlier login response.
         /// </summary>
-        public void RealNameCheck(string realName,string idCrad, LoginData info)
+        public void RealNameCheck(string realName,string idCard, LoginData info)
         {
             if(info == null  || info.result == null)
             {
@@ -352,7 +352,7 @@ namespace miniDownloader
                 {"token",info.result.token },
                 {"gid", "YOUR_GAME_ID" },
                 {"realname", realName },
-                {"realcard",idCrad },
+                {"realcard",idCard },
                 { "time", timestamp }
             };
             // 生成签名
