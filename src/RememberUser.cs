@@ -50,10 +50,8 @@ namespace miniDownloader
             {
                 return;
             }
-            string combinedSecret = value;
-
             // 将组合字符串加密并保存到文件系统中
-            byte[] encryptedData = ProtectedData.Protect(Encoding.UTF8.GetBytes(combinedSecret), Entropy, DataProtectionScope.CurrentUser);
+            byte[] encryptedData = ProtectedData.Protect(Encoding.UTF8.GetBytes(value), Entropy, DataProtectionScope.CurrentUser);
             string path = GetFilePath(key);
             File.WriteAllBytes(path, encryptedData);
 

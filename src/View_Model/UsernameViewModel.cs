@@ -45,7 +45,7 @@ namespace miniDownloader.View_Model
             get { return _PasswordInput; }
             set
             {
-                _PasswordInput = value; ;
+                _PasswordInput = value;
                 OnPropertyChanged(nameof(PasswordInput));
             }
         }
