@@ -19,7 +19,7 @@ namespace miniDownloader.ValidateRules
                 return ValidationResult.ValidResult;
             }
 
-            // ✅ 只允许字母
+            // 只允许字母
             if (!Regex.IsMatch(input, "^[A-Za-z]+$"))
             {
                 return new ValidationResult(false, "Failure");

@@ -20,7 +20,7 @@ namespace miniDownloader.ValidateRules
                 return ValidationResult.ValidResult;
             }
 
-            // ✅ 只允许字母和数字
+            // 只允许字母和数字
             if (!Regex.IsMatch(input, "^[A-Za-z0-9]+$"))
             {
                 return new ValidationResult(false, "Failure");
