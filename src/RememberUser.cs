@@ -4,9 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
-using System.Windows; // Make sure this using directive is included
-using static miniDownloader.LoginTools;
-using Newtonsoft.Json;
 
 namespace miniDownloader
 {

@@ -1,16 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Security.Cryptography;
 using System.Text;
-using Newtonsoft.Json.Linq;
-using Newtonsoft.Json;
-using System.Windows;
-using Microsoft.Win32;
-using System.Windows.Threading;
-using Ionic.Zip;
 
 
 namespace miniDownloader

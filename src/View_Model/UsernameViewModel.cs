@@ -1,4 +1,3 @@
-using System.Windows;
 using System.Windows.Input;
 
 namespace miniDownloader.View_Model
